@@ -47,6 +47,8 @@ namespace VALVODEX.Tests
 
             var read = this.manager.GetSettingsForOffline();
 
+            Assert.True(this.manager.ExistsSettings());
+
             foreach (var property in typeof(DriveRecorder).GetProperties())
             {
                 Assert.Equal(property.GetValue(recorder), property.GetValue(read.DriveRecorder));
@@ -85,6 +87,10 @@ namespace VALVODEX.Tests
                 "[Other]",
                 "vendor.key = kept"
             });
+
+            var before = this.manager.GetSettings().DriveRecorder;
+            Assert.Equal(8, before.Pulse);
+            Assert.Equal(14, before.VideoFrameRate);
 
             this.manager.SetSettings(new Settings
             {

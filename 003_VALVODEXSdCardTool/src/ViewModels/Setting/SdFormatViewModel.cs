@@ -9,7 +9,6 @@ using System.Collections.ObjectModel;
 
 using Livet;
 using Livet.Messaging;
-using Livet.Messaging.IO;
 using Livet.Messaging.Windows;
 using Core.Media.Format;
 using System.Windows;
@@ -528,7 +527,11 @@ namespace VALVODEX.SdCardTool.ViewModels.Setting
             {
                 this.RemovableDrivesFontSize = 20;
             }
+            var selectedDrive = this.SelectedDrive;
             this.RemovableDrives = new ObservableCollection<SelectableDrive>(removableDrives);
+            // The drive selected before is selected again as it reads now, so a format's new file
+            // system is seen; a drive no longer found stays selected as it was.
+            this.SelectedDrive = this.RemovableDrives.FirstOrDefault(d => d.DrivePath != null && d.DrivePath == selectedDrive?.DrivePath) ?? selectedDrive;
 
             // A drive is selected automatically only when nothing is selected and exactly one
             // entry exists. That entry may be the placeholder.
@@ -603,7 +606,7 @@ namespace VALVODEX.SdCardTool.ViewModels.Setting
                 this.ShowMessageDialog(new MessageWindowViewModel
                 {
                     Message = "SDカードの設定読み込みに失敗しました。",
-                    DetailLabel = "以下の可能性が考えられます。" + Environment.NewLine
+                    DetailMessage = "以下の可能性が考えられます。" + Environment.NewLine
                             + "・SDカードが劣化している、または不良の場合がありますので、別のカードをお試しください" + Environment.NewLine
                             + "・カードリーダーの認識不良の場合がありますので、リーダーの挿し直し等をお試しください" + Environment.NewLine
                             + Environment.NewLine
@@ -709,14 +712,14 @@ namespace VALVODEX.SdCardTool.ViewModels.Setting
         private void CheckWriteToDrive()
         {
             WindowService.Current.MainWindow.Waiting();
-            // Drive information is reloaded because a format can change the filesystem.
-            // LoadDriveInfo does not replace an existing SelectedDrive, so the checks below use
-            // the entry captured before the format.
+            // Drive information is reloaded because a format can change the filesystem, and
+            // LoadDriveInfo selects the same drive again as it reads now.
             this.LoadDriveInfo();
             // CanWrite is always true for a real card and false only for the placeholder entry.
-            if (this.SelectedDrive.CanWrite == false)
+            // The card list clears its selection when the drive chosen is no longer listed.
+            if (this.SelectedDrive?.CanWrite != true)
             {
-                logger.Error("ドライブ情報が取得できません format:" + this.SelectedDrive.Name);
+                logger.Error("ドライブ情報が取得できません format:" + this.SelectedDrive?.Name);
                 this.ShowMessageDialog(new MessageWindowViewModel
                 {
                     Message = "ドライブ情報が取得できませんでした。SDカードの接続をご確認ください",
@@ -869,7 +872,7 @@ namespace VALVODEX.SdCardTool.ViewModels.Setting
                 this.ShowMessageDialog(new MessageWindowViewModel
                 {
                     Message = "設定内容の読み込みに失敗しました。",
-                    DetailLabel = e.Message,
+                    DetailMessage = e.Message,
                     IsVisibleNg = false
                 });
             }
