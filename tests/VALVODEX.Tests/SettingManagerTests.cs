@@ -124,5 +124,40 @@ namespace VALVODEX.Tests
             Assert.Equal(7, read.Network.CompanyId);
             Assert.Equal("code", read.Network.LicenseCode);
         }
+
+        [Fact]
+        public void HistoryThroughTheFileMatchesOnlyTheLatestPassword()
+        {
+            var time = new DateTime(2024, 1, 1, 9, 0, 0);
+            foreach (var password in new[] { "first", "second", "third" })
+            {
+                var settings = this.manager.GetSettingsForOffline();
+                settings.PasswordHistory.AddSaveLog(time = time.AddDays(1), password);
+                this.manager.SetSettings(settings);
+            }
+
+            var history = this.manager.GetSettingsForOffline().PasswordHistory;
+
+            Assert.True(history.EqualsToLatestPassword("third"));
+            Assert.False(history.EqualsToLatestPassword("second"));
+            Assert.Equal(time, history.LatestSavedTime);
+            Assert.NotNull(history.SaveLog3);
+
+            history.SaveLog1 = "damaged@not-ticks";
+            Assert.False(history.ExistsLog());
+            Assert.Null(history.LatestSavedTime);
+            Assert.False(history.EqualsToLatestPassword("third"));
+        }
+
+        [Fact]
+        public void PasswordManagerReadsBackTheSavedPassword()
+        {
+            var passwordManager = new PasswordManager(this.folder);
+            Assert.Null(passwordManager.GetPassword());
+
+            passwordManager.SavePassword("p@ss!");
+
+            Assert.Equal("p@ss!", new PasswordManager(this.folder).GetPassword());
+        }
     }
 }
