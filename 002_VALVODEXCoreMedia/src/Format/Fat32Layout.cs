@@ -23,7 +23,6 @@ namespace Core.Media.Format
         public static void Write(Stream stream, long length, int sectorSize, long firstSector)
         {
             var totalSectors = length / sectorSize;
-            if (totalSectors > uint.MaxValue) throw new ArgumentOutOfRangeException(nameof(length));
             var sectorsPerCluster = Math.Max(1, GetClusterSize(length) / sectorSize);
             // Each FAT sector holds sectorSize / 4 entries, and the two entries before the root
             // cluster are reserved.
