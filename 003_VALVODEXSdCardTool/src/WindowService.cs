@@ -135,6 +135,9 @@ namespace VALVODEX.SdCardTool
                 newWindow.Left = this.MainView.Left + left;
                 newWindow.Top = this.MainView.Top + top;
             }
+            // The main window owns the new one so that CenterOwner centres it there; a main window
+            // that is hidden and minimized below would minimize the windows it owns, so it owns none then.
+            if (!hideMainWindow) newWindow.Owner = this.MainView;
             newWindow.Show();
             if (hideMainWindow)
             {

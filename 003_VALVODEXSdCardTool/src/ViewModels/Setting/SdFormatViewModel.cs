@@ -572,7 +572,12 @@ namespace VALVODEX.SdCardTool.ViewModels.Setting
         /// </summary>
         public void ReadFromDrive()
         {
-            var readSetting = this.GetSettingFromDrive();
+            var readSetting = this.GetSettingFromDrive(out var readFailed);
+            // A read that failed has already shown its own error dialog.
+            if (readFailed)
+            {
+                return;
+            }
 
             if (readSetting == null)
             {
@@ -589,8 +594,9 @@ namespace VALVODEX.SdCardTool.ViewModels.Setting
         /// <summary>
         /// SDカードから設定を取得
         /// </summary>
-        private SettingsForOffline GetSettingFromDrive()
+        private SettingsForOffline GetSettingFromDrive(out bool readFailed)
         {
+            readFailed = false;
             try
             {
                 var settingManager = new SettingManager(this.SelectedDrive.DrivePath);
@@ -602,6 +608,7 @@ namespace VALVODEX.SdCardTool.ViewModels.Setting
             }
             catch (Exception e)
             {
+                readFailed = true;
                 logger.Error(e, "SDカードの設定読み込みに失敗しました");
                 this.ShowMessageDialog(new MessageWindowViewModel
                 {
@@ -623,12 +630,12 @@ namespace VALVODEX.SdCardTool.ViewModels.Setting
         public void CheckPasswordHistory()
         {
             // When reading the card fails, GetSettingFromDrive has already shown an error dialog.
-            // The flow still continues to ConfirmWrite with the history from any earlier check.
-            var settings = this.GetSettingFromDrive();
+            // The flow still continues to ConfirmWrite, with no history kept from an earlier card.
+            var settings = this.GetSettingFromDrive(out _);
+            // 保存しておく
+            this.lastPasswordHistory = settings?.PasswordHistory;
             if (settings != null)
             {
-                // 保存しておく
-                this.lastPasswordHistory = settings.PasswordHistory;
                 // The warning compares the stored history against the SHA-256 hex hash built by
                 // GetSetting, not against the plain-text password.
                 if (this.lastPasswordHistory.ExistsLog())
@@ -1042,10 +1049,10 @@ namespace VALVODEX.SdCardTool.ViewModels.Setting
                 // a real drive.
                 this.CanRead = this.Size > 0;
 
-                // The size is divided with integer division, so the "0.0" format always shows a
-                // whole number. For example, a drive of 31,914,983,424 bytes shows as 29.0G.
+                // The size is shown in binary gigabytes to one decimal place. For example, a drive
+                // of 31,914,983,424 bytes shows as 29.7G.
                 this.Name = this.FileSystem != null
-                            ? string.Format("{0}ドライブ（{1:0.0}G）", logicalDisk.Name, this.Size / 1024 / 1024 / 1024)
+                            ? string.Format("{0}ドライブ（{1:0.0}G）", logicalDisk.Name, this.Size / 1024D / 1024 / 1024)
                             : logicalDisk.Name + "ドライブ（不明）";
             }
 
