@@ -59,12 +59,12 @@ namespace VALVODEX.Core.Media
         public void SavePassword(string password)
         {
             // A null password is stored as an empty string, so a later read gives "" and not null.
-            var encodedText = this.ProtectData(password ?? "");
+            var protectedData = this.ProtectData(password ?? "");
             // FileMode.Create truncates any earlier file, so the new bytes fully replace the old
             // ones.
             using (var bw = new BinaryWriter(new FileStream(this.settingFilePath, FileMode.Create)))
             {
-                bw.Write(encodedText, 0, encodedText.Length);
+                bw.Write(protectedData, 0, protectedData.Length);
             }
         }
 

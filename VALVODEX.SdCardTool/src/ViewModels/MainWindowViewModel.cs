@@ -103,7 +103,7 @@ namespace VALVODEX.SdCardTool.ViewModels
             System.Diagnostics.Process.Start($"https://help.example/hc/ja");
         }
 
-        public void JumpToManuaPage()
+        public void JumpToManualPage()
         {
             System.Diagnostics.Process.Start($"https://help.example/hc/ja/articles/manual");
         }

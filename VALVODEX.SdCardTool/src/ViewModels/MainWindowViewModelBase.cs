@@ -45,14 +45,14 @@ namespace VALVODEX.SdCardTool.ViewModels
         /// The content shown in the window; SwapContent disposes the previous value when it is
         /// replaced.
         /// </summary>
-        private ViewModel _CurrnetContent;
+        private ViewModel _CurrentContent;
         public ViewModel CurrentContent
         {
-            get => this._CurrnetContent;
+            get => this._CurrentContent;
             set
             {
-                if (this._CurrnetContent == value) return;
-                this._CurrnetContent = value;
+                if (this._CurrentContent == value) return;
+                this._CurrentContent = value;
                 this.RaisePropertyChanged();
             }
         }

@@ -29,6 +29,6 @@ namespace VALVODEX.SdCardTool.Views
 
         private void OnSupportClick(object sender, RoutedEventArgs e) => this.ViewModel.JumpToSupportPage();
 
-        private void OnManualClick(object sender, RoutedEventArgs e) => this.ViewModel.JumpToManuaPage();
+        private void OnManualClick(object sender, RoutedEventArgs e) => this.ViewModel.JumpToManualPage();
     }
 }

@@ -390,11 +390,11 @@ namespace VALVODEX.SdCardTool.ViewModels.Setting
             // Bytes per second for the selected recording: the main camera rate plus the sub
             // camera rate, counted only when EnabledSubCamera is 1. The sub camera uses the same
             // FrameRate as the main camera.
-            var byteSeconds = this.GetRecordingSize(this.Settings.MainCameraResolution, this.Settings.FrameRate)
-                            + (this.Settings.EnabledSubCamera == 1 ? this.GetRecordingSize(this.Settings.SubCameraResolution, this.Settings.FrameRate) : 0);
+            var bytesPerSecond = this.GetRecordingSize(this.Settings.MainCameraResolution, this.Settings.FrameRate)
+                               + (this.Settings.EnabledSubCamera == 1 ? this.GetRecordingSize(this.Settings.SubCameraResolution, this.Settings.FrameRate) : 0);
             // A resolution or frame rate outside the table gives 0. Returning here avoids dividing
             // by zero, and the three card times keep their previous values.
-            if (byteSeconds == 0)
+            if (bytesPerSecond == 0)
             {
                 return;
             }
@@ -402,9 +402,9 @@ namespace VALVODEX.SdCardTool.ViewModels.Setting
             // Card capacity is taken in binary gigabytes (32 × 1024³ = 34,359,738,368 bytes) with
             // no filesystem overhead. For example, FHD at 29 fps with no sub camera is
             // 34,359,738,368 / 1,082,419 ≈ 31,743 s, about 8 h 49 min.
-            this.RecordingAvailableTime32 = TimeSpan.FromSeconds((32D * (Math.Pow(1024D, 3))) / byteSeconds);
-            this.RecordingAvailableTime64 = TimeSpan.FromSeconds((64D * (Math.Pow(1024D, 3))) / byteSeconds);
-            this.RecordingAvailableTime128 = TimeSpan.FromSeconds((128D * (Math.Pow(1024D, 3))) / byteSeconds);
+            this.RecordingAvailableTime32 = TimeSpan.FromSeconds((32D * (Math.Pow(1024D, 3))) / bytesPerSecond);
+            this.RecordingAvailableTime64 = TimeSpan.FromSeconds((64D * (Math.Pow(1024D, 3))) / bytesPerSecond);
+            this.RecordingAvailableTime128 = TimeSpan.FromSeconds((128D * (Math.Pow(1024D, 3))) / bytesPerSecond);
         }
 
         /// <summary>
@@ -858,10 +858,10 @@ namespace VALVODEX.SdCardTool.ViewModels.Setting
             try
             {
                 //PCに設定が無くてもエラーにしない
-                var fileInfo = new DirectoryInfo(DefaultSettingFolder);
+                var directoryInfo = new DirectoryInfo(DefaultSettingFolder);
                 // Create does nothing when the folder already exists. It makes sure the folder is
                 // present so that the first run can read from it.
-                fileInfo.Create();
+                directoryInfo.Create();
 
                 var settingManager = new SettingManager(DefaultSettingFolder);
                 var passwordManager = new PasswordManager(DefaultSettingFolder);
