@@ -26,7 +26,7 @@ namespace Core.Media.Format
             var sectorsPerCluster = Math.Max(1, GetClusterSize(length) / sectorSize);
             // Each FAT sector holds sectorSize / 4 entries, and the two entries before the root
             // cluster are reserved.
-            var fatSectors = (totalSectors - ReservedSectors + 2L * sectorsPerCluster + sectorSize / 4 * sectorsPerCluster + NumberOfFats - 1)
+            var fatSectors = (totalSectors - ReservedSectors + RootCluster * sectorsPerCluster + sectorSize / 4 * sectorsPerCluster + NumberOfFats - 1)
                            / (sectorSize / 4 * sectorsPerCluster + NumberOfFats);
             var clusters = (totalSectors - ReservedSectors - NumberOfFats * fatSectors) / sectorsPerCluster;
 
