@@ -77,8 +77,7 @@ namespace VALVODEX.Core.Media
             var ms = new MemoryStream();
             var binaryFormatter = new BinaryFormatter();
             binaryFormatter.Serialize(ms, data);
-            var encodedText = ProtectedData.Protect(ms.ToArray(), null, DataProtectionScope.LocalMachine);
-            return encodedText;
+            return ProtectedData.Protect(ms.ToArray(), null, DataProtectionScope.LocalMachine);
         }
 
         private object UnprotectData(byte[] protectedData)

@@ -23,8 +23,7 @@ namespace VALVODEX.SdCardTool
         public static void Main()
         {
             // Assemblyのリソース解決の為に登録
-            AppDomain.CurrentDomain.AssemblyResolve
-                += new ResolveEventHandler(OnResolveAssembly);
+            AppDomain.CurrentDomain.AssemblyResolve += OnResolveAssembly;
 
             // Logger stays null if no NLog.config resource is embedded, and the later Logger calls
             // would then throw.
@@ -68,12 +67,12 @@ namespace VALVODEX.SdCardTool
         private void Application_Startup(object sender, StartupEventArgs e)
         {
             Logger.Info("-------- start aplication --------\r\n\r\n\r\n\r\n\r\n\r\n\r\n\r\n\r\n\r\n");
-            Logger.Info($"設定ツールの起動を開始します…");
+            Logger.Info("設定ツールの起動を開始します…");
 
             // Livet dispatches view model work through this dispatcher, so it is set before any
             // view model is created.
             DispatcherHelper.UIDispatcher = Dispatcher;
-            AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(CurrentDomain_UnhandledException);
+            AppDomain.CurrentDomain.UnhandledException += CurrentDomain_UnhandledException;
 
             WindowService.Current.New(new MainWindowViewModel(), typeof(MainWindow));
         }

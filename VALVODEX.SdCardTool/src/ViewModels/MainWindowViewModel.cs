@@ -100,12 +100,12 @@ namespace VALVODEX.SdCardTool.ViewModels
         public void JumpToSupportPage()
         {
             // Opens the link in the system's default browser.
-            System.Diagnostics.Process.Start($"https://help.example/hc/ja");
+            System.Diagnostics.Process.Start("https://help.example/hc/ja");
         }
 
         public void JumpToManualPage()
         {
-            System.Diagnostics.Process.Start($"https://help.example/hc/ja/articles/manual");
+            System.Diagnostics.Process.Start("https://help.example/hc/ja/articles/manual");
         }
     }
 }

@@ -176,7 +176,7 @@ namespace VALVODEX.SdCardTool.ViewModels
         /// </summary>
         private void Callback(Object target, String method, object parameter)
         {
-            if ((String.IsNullOrEmpty(method) || target == null))
+            if (String.IsNullOrEmpty(method) || target == null)
                 return;
 
             if (parameter == null)

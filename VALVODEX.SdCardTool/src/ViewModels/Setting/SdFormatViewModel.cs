@@ -480,7 +480,7 @@ namespace VALVODEX.SdCardTool.ViewModels.Setting
                 // refers to the single partition.
                 if (!diskPartitions.Any())
                 {
-                    logger.Error(string.Format("パーティションが見つかりませんでした"));
+                    logger.Error("パーティションが見つかりませんでした");
                     continue;
                 }
 
@@ -495,7 +495,7 @@ namespace VALVODEX.SdCardTool.ViewModels.Setting
 
                 if (logicalDisk == null)
                 {
-                    logger.Error(string.Format("論理ディスクが見つかりませんでした"));
+                    logger.Error("論理ディスクが見つかりませんでした");
                     continue;
                 }
 
@@ -1015,8 +1015,7 @@ namespace VALVODEX.SdCardTool.ViewModels.Setting
         /// <param name="viewModel"></param>
         private void ShowMessageDialog(MessageWindowViewModel viewModel)
         {
-            var msg = new TransitionMessage(typeof(MessageWindow), viewModel, TransitionMode.Modal, "Window.Transition.Child");
-            this.Messenger.Raise(msg);
+            this.Messenger.Raise(new TransitionMessage(typeof(MessageWindow), viewModel, TransitionMode.Modal, "Window.Transition.Child"));
         }
 
         /// <summary>
